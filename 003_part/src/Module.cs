@@ -16,12 +16,11 @@ unsafe class Module
 	[SpecialName()]
 	public static TTemplate* dg(TTemplate* T)
 	{
-		// The buffer pointer is narrowed to int and stored in the first four bytes of the
-		// structure, so this layout only holds in a 32-bit process; a 64-bit pointer would be
-		// truncated.
-		int b = (int)@new(10000);
-		*((int*)T) = b;  
-		*((int*)(((byte*)T)+(0x4)/sizeof(byte))) = 0;  
+		// The buffer pointer is stored in the first field of the structure and the size right
+		// after it, as TTemplate declares them.
+		void* b = @new(10000);
+		*((void**)T) = b;  
+		*((int*)(((byte*)T)+sizeof(void*)/sizeof(byte))) = 0;  
 		return (TTemplate*)(T);
 	}
 
@@ -31,9 +30,9 @@ unsafe class Module
 	/// <param name="T">pointer to the TTemplate structure</param>
 	public static void dh(TTemplate* T)
 	{
-		// Reads the buffer pointer back from offset 0 as the int that dg stored there, so it must
-		// only run on a structure set up by dg, and at most once per such setup.
-		delete((void*)*((int*)T)); 
+		// Reads the buffer pointer back from offset 0 where dg stored it, so it must only run on a
+		// structure set up by dg, and at most once per such setup.
+		delete(*((void**)T)); 
 	}
 
 	/// <summary>
@@ -58,12 +57,15 @@ unsafe class Module
 		return (void*)T;
 	}
 
+	[DllImport("msvcrt.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern void* memcpy(void* destination, void* source, uint count);
 
+	[DllImport("msvcrt.dll", EntryPoint = "malloc")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern void* @new(uint size);
 
+	[DllImport("msvcrt.dll", EntryPoint = "free")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern void delete(void* pointer);
 
@@ -90,20 +92,24 @@ unsafe class Module
 	/// long as capture is initialized, or the garbage collector may collect it while native code
 	/// still calls it.
 	/// </summary>
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrCapInitialize(StatusCallBack statusCallBack);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrInitialize();
 	#endregion
 	#region private STATIC EXTERNEL
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrCapFinalize();
 
 	/// <summary>
 	/// Release GrFinger SDK
 	/// </summary>
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrFinalize();
 
@@ -118,73 +124,91 @@ unsafe class Module
 	/// </summary>
 	/// <param name="hWnd">要取消链接联系的窗口句柄</param>
 	/// <param name="hDC">指向要释放的DC的句柄</param>
+	[DllImport("user32.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int ReleaseDC(HWND__* hWnd, HDC__* hDC);
 
 	/// <summary>
 	/// Get display device context
 	/// </summary>
+	[DllImport("user32.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern HDC__* GetDC(HWND__* hWnd);
 
 	#endregion
 	#region GrFingerSampleCPPdotNET public METHODS
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrCapRawImageToHandle(byte* rawImage, uint width, uint height,HDC__* hDC, HBITMAP__** hBmp);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrBiometricDisplay(sbyte* filename, byte* biometricImage, int width, int height, int xFactor, HDC__* hDC, HBITMAP__** hBmp, int colors);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrExtract(byte* imageBuffer, int imageWidth, int imageHeight, int vCenter, sbyte* fingerData, int* fingerDataLen, int colors);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrIdentify(sbyte* fingerData,int* fingerID,int SecurityLevel);
 	#endregion
 	#region public GrFingerSampleCPPdotNET METHODS
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrIdentifyPrepare(sbyte* fingerData, int fingers);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrVerify(sbyte* storedFinger, sbyte* candidateFinger, int* result, int securityLevel);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrGetGrFingerVersion(byte* version, byte* SDKversion);
 
 	/// <summary>
 	/// Stop fingerprint capturing  
 	/// </summary>
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrCapStopCapture(sbyte* message);
 
 	/// <summary>
 	/// Start fingerprint capturing  
 	/// </summary>
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrCapStartCapture(sbyte* message, FingerCallBack fingerCallBack, ImageCallBack imageCallBack);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrCapSaveRawImageToFile(byte* rawImage, uint width, uint height, sbyte* fileName, int format);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrCapLoadImageFromFile(sbyte* fileName, int xFactor);
 	#endregion
 	#region GrFingerSampleCPPdotNET public METHODS
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrSetBiometricDisplayColors(int color0, int color1, int color2, int color3, int color4, int color5);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrSetVerifyParameters(int parameter1, int parameter2, int parameter3);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrSetIdentifyParameters(int parameter1, int parameter2, int parameter3);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrGetVerifyParameters(int* parameter1, int* parameter2, int parameter3);
 
+	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrGetIdentifyParameters(int* parameter1, int* parameter2, int parameter3);
 
@@ -193,6 +217,9 @@ unsafe class Module
 	#endregion
 
 	#region EXPORTED
+	// Windows Forms needs a single-threaded apartment on the UI thread for COM-based features
+	// such as dialogs and the clipboard; the attribute gives it before the first window.
+	[System.STAThread]
 	static int Main(string[] args)
 	{
 		// The Windows entry parameters are not used by wWinMain, so null handles are passed; 1
@@ -212,10 +239,6 @@ unsafe class Module
 	/// <returns></returns>
 	public static int wWinMain(HINSTANCE__* hInstance,HINSTANCE__* hPrevInstance,ushort* lpCmdLine,int nCmdShow)
 	{
-		// Windows Forms needs a single-threaded apartment on the UI thread for COM-based features
-		// such as dialogs and the clipboard, and the state has to be set before the first window
-		// is created.
-		System.Threading.Thread.CurrentThread.ApartmentState = System.Threading.ApartmentState.STA;
 		// Blocks until the main form closes; all capture and matching work happens inside this
 		// message loop.
 		global::System.Windows.Forms.Application.Run(new GrFingerSampleCPPdotNET.formMain());
