@@ -15,9 +15,14 @@ namespace GrFingerSampleCPPdotNET
 		#region CONSTANTS
 
 		private const int GR_OK = 0;
+		private const int GR_MATCH = 1;
 		private const int GR_PLUG = 21;
 		private const int GR_FINGER_DOWN = 11;
 		private const int GR_DEFAULT_RES = 500;
+		private const int GR_DEFAULT_CONTEXT = 0;
+		private const int GR_BMP = 0;
+		private const int GR_JPEG = 1;
+		private const int GR_PNG = 2;
 
 		#endregion
 		#region FIELDS
@@ -25,6 +30,14 @@ namespace GrFingerSampleCPPdotNET
 		internal PictureBox pictureImage;
 		internal ListBox listLog;
 		internal Button buttonLoad;
+		internal Button buttonExtract;
+		internal Button buttonEnroll;
+		internal Button buttonIdentify;
+		internal Button buttonVerify;
+		internal TextBox textId;
+		internal Button buttonSave;
+		internal Button buttonOptions;
+		internal Button buttonVersion;
 
 		/// <summary>
 		/// The callbacks handed to native code, kept referenced for as long as capture runs.
@@ -47,6 +60,21 @@ namespace GrFingerSampleCPPdotNET
 		private int imageHeight;
 		private int imageRes;
 
+		/// <summary>
+		/// The template of the current image, made by Module.dg and freed at close.
+		/// </summary>
+		private TTemplate* template;
+
+		/// <summary>
+		/// The templates enrolled in this session; a template's ID is its place in the list, from 1.
+		/// </summary>
+		private List<IntPtr> enrolled = new List<IntPtr>();
+
+		/// <summary>
+		/// The display colours: minutiae, segments and inclinations, each unmatched then matched.
+		/// </summary>
+		private Color[] colors = { Color.Red, Color.Lime, Color.Blue, Color.Cyan, Color.Orange, Color.Magenta };
+
 		#endregion
 
 		/// <summary>
@@ -58,6 +86,7 @@ namespace GrFingerSampleCPPdotNET
 			this.statusCallBack = new StatusCallBack(this.OnStatus);
 			this.fingerCallBack = new FingerCallBack(this.OnFinger);
 			this.imageCallBack = new ImageCallBack(this.OnImage);
+			this.template = Module.dg((TTemplate*)Module.@new((uint)sizeof(TTemplate)));
 		}
 
 		private void InitializeComponent()
@@ -65,6 +94,14 @@ namespace GrFingerSampleCPPdotNET
 			this.pictureImage = new PictureBox();
 			this.listLog = new ListBox();
 			this.buttonLoad = new Button();
+			this.buttonExtract = new Button();
+			this.buttonEnroll = new Button();
+			this.buttonIdentify = new Button();
+			this.buttonVerify = new Button();
+			this.textId = new TextBox();
+			this.buttonSave = new Button();
+			this.buttonOptions = new Button();
+			this.buttonVersion = new Button();
 
 			this.pictureImage.BorderStyle = BorderStyle.FixedSingle;
 			this.pictureImage.Location = new Point(10, 10);
@@ -75,16 +112,32 @@ namespace GrFingerSampleCPPdotNET
 			this.listLog.Size = new Size(430, 160);
 			this.listLog.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 
-			this.buttonLoad.Location = new Point(300, 10);
-			this.buttonLoad.Size = new Size(140, 26);
-			this.buttonLoad.Text = "Load image";
-			this.buttonLoad.Click += new EventHandler(this.buttonLoad_Click);
+			this.PlaceButton(this.buttonLoad, "Load image", 0, new EventHandler(this.buttonLoad_Click));
+			this.PlaceButton(this.buttonExtract, "Extract", 1, (sender, e) => this.Extract());
+			this.PlaceButton(this.buttonEnroll, "Enroll", 2, (sender, e) => this.Enroll());
+			this.PlaceButton(this.buttonIdentify, "Identify", 3, (sender, e) => this.Identify());
+			this.PlaceButton(this.buttonVerify, "Verify ID:", 4, (sender, e) => this.Verify());
+			this.buttonVerify.Width = 80;
+			this.textId.Location = new Point(385, 12 + 4 * 32);
+			this.textId.Width = 55;
+			this.PlaceButton(this.buttonSave, "Save image", 5, new EventHandler(this.buttonSave_Click));
+			this.PlaceButton(this.buttonOptions, "Options", 6, new EventHandler(this.buttonOptions_Click));
+			this.PlaceButton(this.buttonVersion, "Version", 7, new EventHandler(this.buttonVersion_Click));
 
 			this.ClientSize = new Size(450, 550);
-			this.Controls.AddRange(new Control[] { this.pictureImage, this.listLog, this.buttonLoad });
+			this.Controls.AddRange(new Control[] { this.pictureImage, this.listLog, this.textId });
 			this.Text = "GrFinger Sample";
 			this.Load += new EventHandler(this.formMain_Load);
 			this.FormClosed += new FormClosedEventHandler(this.formMain_FormClosed);
+		}
+
+		private void PlaceButton(Button button, string text, int row, EventHandler click)
+		{
+			button.Location = new Point(300, 10 + row * 32);
+			button.Size = new Size(140, 26);
+			button.Text = text;
+			button.Click += click;
+			this.Controls.Add(button);
 		}
 
 		#region FORM EVENTS
@@ -93,6 +146,7 @@ namespace GrFingerSampleCPPdotNET
 		{
 			this.Log("GrInitialize: " + Module.GrInitialize());
 			this.Log("GrCapInitialize: " + Module.GrCapInitialize(this.statusCallBack));
+			this.SetColors(this.colors);
 		}
 
 		private void formMain_FormClosed(object sender, FormClosedEventArgs e)
@@ -108,6 +162,12 @@ namespace GrFingerSampleCPPdotNET
 			}
 			Module.GrCapFinalize();
 			Module.GrFinalize();
+			Module.di(this.template, 1);
+			foreach (IntPtr enrolledTemplate in this.enrolled)
+			{
+				Module.di((TTemplate*)enrolledTemplate, 1);
+			}
+			this.enrolled.Clear();
 		}
 
 		private void buttonLoad_Click(object sender, EventArgs e)
@@ -120,6 +180,43 @@ namespace GrFingerSampleCPPdotNET
 					this.LoadImage(dialog.FileName);
 				}
 			}
+		}
+
+		private void buttonSave_Click(object sender, EventArgs e)
+		{
+			using (SaveFileDialog dialog = new SaveFileDialog())
+			{
+				dialog.Filter = "Bitmap|*.bmp|JPEG|*.jpg|PNG|*.png";
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					this.SaveImage(dialog.FileName);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Shows the thresholds, rotation tolerances and colours in the options dialog, and applies
+		/// them when it is closed with OK.
+		/// </summary>
+		private void buttonOptions_Click(object sender, EventArgs e)
+		{
+			int identifyThreshold, identifyRotation, verifyThreshold, verifyRotation;
+			Module.GrGetIdentifyParameters(&identifyThreshold, &identifyRotation, GR_DEFAULT_CONTEXT);
+			Module.GrGetVerifyParameters(&verifyThreshold, &verifyRotation, GR_DEFAULT_CONTEXT);
+			using (formOptions dialog = new formOptions(identifyThreshold, identifyRotation, verifyThreshold, verifyRotation, this.colors))
+			{
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					this.SetOptions(dialog.IdentifyThreshold, dialog.IdentifyRotation, dialog.VerifyThreshold, dialog.VerifyRotation, dialog.Colors);
+				}
+			}
+		}
+
+		private void buttonVersion_Click(object sender, EventArgs e)
+		{
+			byte major, minor;
+			Module.GrGetGrFingerVersion(&major, &minor);
+			this.Log("GrFinger version " + major + "." + minor + ".");
 		}
 
 		#endregion
@@ -173,7 +270,7 @@ namespace GrFingerSampleCPPdotNET
 				this.imageWidth = (int)width;
 				this.imageHeight = (int)height;
 				this.imageRes = res;
-				this.PrintImage();
+				this.PrintImage(false);
 				this.Log("Sensor: " + id + ". Event: Image captured (" + width + "x" + height + ", " + res + " dpi).");
 			});
 		}
@@ -193,20 +290,185 @@ namespace GrFingerSampleCPPdotNET
 			}
 		}
 
+		/// <summary>
+		/// Extracts the current image's template and shows its features.
+		/// </summary>
+		internal void Extract()
+		{
+			if (this.ExtractTemplate())
+			{
+				this.PrintImage(true);
+			}
+		}
+
+		/// <summary>
+		/// Extracts the current image's template and keeps a copy of it under the next ID.
+		/// </summary>
+		internal void Enroll()
+		{
+			if (!this.ExtractTemplate())
+			{
+				return;
+			}
+			TTemplate* copy = Module.dg((TTemplate*)Module.@new((uint)sizeof(TTemplate)));
+			Module.memcpy(copy->tpt, this.template->tpt, (uint)this.template->size);
+			copy->size = this.template->size;
+			this.enrolled.Add((IntPtr)copy);
+			this.PrintImage(true);
+			this.Log("Fingerprint enrolled with ID " + this.enrolled.Count + ".");
+		}
+
+		/// <summary>
+		/// Looks for the current image's fingerprint among the enrolled ones; the first that
+		/// matches is the one found.
+		/// </summary>
+		internal void Identify()
+		{
+			if (!this.ExtractTemplate())
+			{
+				return;
+			}
+			Module.GrIdentifyPrepare(this.template->tpt, GR_DEFAULT_CONTEXT);
+			for (int i = 0; i < this.enrolled.Count; i++)
+			{
+				int score = 0;
+				if (Module.GrIdentify(((TTemplate*)this.enrolled[i])->tpt, &score, GR_DEFAULT_CONTEXT) == GR_MATCH)
+				{
+					this.PrintImage(true);
+					this.Log("Fingerprint identified as ID " + (i + 1) + ", score " + score + ".");
+					return;
+				}
+			}
+			this.PrintImage(true);
+			this.Log("Fingerprint not found.");
+		}
+
+		/// <summary>
+		/// Compares the current image's fingerprint with the one enrolled under the ID typed in.
+		/// </summary>
+		internal void Verify()
+		{
+			int id;
+			if (this.textId.Text.Trim().Length == 0)
+			{
+				this.Log("Enter the ID to verify.");
+				return;
+			}
+			if (!int.TryParse(this.textId.Text, out id) || id < 1 || id > this.enrolled.Count)
+			{
+				this.Log("Unknown ID " + this.textId.Text + ".");
+				return;
+			}
+			if (!this.ExtractTemplate())
+			{
+				return;
+			}
+			int score = 0;
+			int result = Module.GrVerify(this.template->tpt, ((TTemplate*)this.enrolled[id - 1])->tpt, &score, GR_DEFAULT_CONTEXT);
+			this.PrintImage(true);
+			this.Log("Fingerprint " + (result == GR_MATCH ? "matched" : "did not match") + " ID " + id + ", score " + score + ".");
+		}
+
+		/// <summary>
+		/// Saves the current image; the file's extension chooses the format, BMP by default.
+		/// </summary>
+		internal void SaveImage(string fileName)
+		{
+			if (!this.HasImage())
+			{
+				return;
+			}
+			string extension = System.IO.Path.GetExtension(fileName).ToLowerInvariant();
+			int format = extension == ".jpg" || extension == ".jpeg" ? GR_JPEG : extension == ".png" ? GR_PNG : GR_BMP;
+			int result = CallWithString(fileName, name =>
+			{
+				fixed (byte* raw = this.rawImage)
+				{
+					return Module.GrCapSaveRawImageToFile(raw, (uint)this.imageWidth, (uint)this.imageHeight, (sbyte*)name, format);
+				}
+			});
+			this.Log(result < GR_OK ? "Error saving image " + fileName + ": " + result : "Image saved to " + fileName + ".");
+		}
+
+		/// <summary>
+		/// Applies the options; a value that the library refuses is logged and the old ones stay.
+		/// </summary>
+		internal void SetOptions(int identifyThreshold, int identifyRotation, int verifyThreshold, int verifyRotation, Color[] colors)
+		{
+			int result = Module.GrSetIdentifyParameters(identifyThreshold, identifyRotation, GR_DEFAULT_CONTEXT);
+			if (result < GR_OK)
+			{
+				this.Log("Identify parameters refused: " + result);
+			}
+			result = Module.GrSetVerifyParameters(verifyThreshold, verifyRotation, GR_DEFAULT_CONTEXT);
+			if (result < GR_OK)
+			{
+				this.Log("Verify parameters refused: " + result);
+			}
+			this.SetColors(colors);
+		}
+
 		#endregion
 		#region HELPERS
 
 		/// <summary>
-		/// Shows the current image in the picture box.
+		/// Extracts the current image's template into this.template; false, logged, when there is
+		/// no image or the extraction fails.
 		/// </summary>
-		private void PrintImage()
+		private bool ExtractTemplate()
+		{
+			if (!this.HasImage())
+			{
+				return false;
+			}
+			int result;
+			fixed (byte* raw = this.rawImage)
+			{
+				result = Module.GrExtract(raw, this.imageWidth, this.imageHeight, this.imageRes, this.template->tpt, &this.template->size, GR_DEFAULT_CONTEXT);
+			}
+			this.Log(result < GR_OK ? "Error extracting template: " + result : "Template extracted, quality " + result + ".");
+			return result >= GR_OK;
+		}
+
+		private bool HasImage()
+		{
+			if (this.rawImage == null)
+			{
+				this.Log("No image: load or capture one first.");
+			}
+			return this.rawImage != null;
+		}
+
+		private void SetColors(Color[] colors)
+		{
+			int result = Module.GrSetBiometricDisplayColors(ColorTranslator.ToWin32(colors[0]), ColorTranslator.ToWin32(colors[1]), ColorTranslator.ToWin32(colors[2]), ColorTranslator.ToWin32(colors[3]), ColorTranslator.ToWin32(colors[4]), ColorTranslator.ToWin32(colors[5]));
+			if (result < GR_OK)
+			{
+				this.Log("Display colours refused: " + result);
+				return;
+			}
+			this.colors = colors;
+		}
+
+		/// <summary>
+		/// Shows the current image in the picture box; with biometric, with the features of the
+		/// current template drawn on it.
+		/// </summary>
+		private void PrintImage(bool biometric)
 		{
 			HWND__* hWnd = (HWND__*)this.pictureImage.Handle;
 			HDC__* hDC = Module.GetDC(hWnd);
 			HBITMAP__* hBitmap = null;
 			fixed (byte* raw = this.rawImage)
 			{
-				Module.GrCapRawImageToHandle(raw, (uint)this.imageWidth, (uint)this.imageHeight, hDC, &hBitmap);
+				if (biometric)
+				{
+					Module.GrBiometricDisplay(this.template->tpt, raw, this.imageWidth, this.imageHeight, this.imageRes, hDC, &hBitmap, GR_DEFAULT_CONTEXT);
+				}
+				else
+				{
+					Module.GrCapRawImageToHandle(raw, (uint)this.imageWidth, (uint)this.imageHeight, hDC, &hBitmap);
+				}
 			}
 			Module.ReleaseDC(hWnd, hDC);
 			this.SetPicture(hBitmap);
