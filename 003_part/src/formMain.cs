@@ -29,15 +29,15 @@ namespace GrFingerSampleCPPdotNET
 
 		internal PictureBox pictureImage;
 		internal ListBox listLog;
-		internal Button buttonLoad;
-		internal Button buttonExtract;
-		internal Button buttonEnroll;
-		internal Button buttonIdentify;
-		internal Button buttonVerify;
+		private Button buttonLoad;
+		private Button buttonExtract;
+		private Button buttonEnroll;
+		private Button buttonIdentify;
+		private Button buttonVerify;
 		internal TextBox textId;
-		internal Button buttonSave;
-		internal Button buttonOptions;
-		internal Button buttonVersion;
+		private Button buttonSave;
+		private Button buttonOptions;
+		private Button buttonVersion;
 
 		/// <summary>
 		/// The callbacks handed to native code, kept referenced for as long as capture runs.
@@ -131,6 +131,9 @@ namespace GrFingerSampleCPPdotNET
 			this.FormClosed += new FormClosedEventHandler(this.formMain_FormClosed);
 		}
 
+		/// <summary>
+		/// Puts a job's button in the column beside the image, in the given row.
+		/// </summary>
 		private void PlaceButton(Button button, string text, int row, EventHandler click)
 		{
 			button.Location = new Point(300, 10 + row * 32);
