@@ -160,14 +160,14 @@ namespace Security.Tests
 		/// </summary>
 		private void Load(string path)
 		{
-			int shown = this.Log().Count(line => line.StartsWith("Sensor: File. Event: Image captured"));
+			int shown = this.ImagesShown();
 			this.form.LoadImage(path);
-			DateTime deadline = DateTime.Now.AddSeconds(10);
-			while (this.Log().Count(line => line.StartsWith("Sensor: File. Event: Image captured")) == shown && DateTime.Now < deadline)
-			{
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
+			this.WaitUntil(() => this.ImagesShown() > shown);
+		}
+
+		private int ImagesShown()
+		{
+			return this.Log().Count(line => line.StartsWith("Sensor: File. Event: Image captured"));
 		}
 
 		private void Open()
@@ -182,17 +182,25 @@ namespace Security.Tests
 		}
 
 		/// <summary>
-		/// Runs the window's message loop until the line is logged, for ten seconds at most.
+		/// Runs the window's message loop until the line is logged.
 		/// </summary>
 		private void WaitForLog(string line)
 		{
+			this.WaitUntil(() => this.Log().Contains(line));
+			Assert.Contains(line, this.Log());
+		}
+
+		/// <summary>
+		/// Runs the window's message loop until the condition holds, for ten seconds at most.
+		/// </summary>
+		private void WaitUntil(Func<bool> condition)
+		{
 			DateTime deadline = DateTime.Now.AddSeconds(10);
-			while (!this.Log().Contains(line) && DateTime.Now < deadline)
+			while (!condition() && DateTime.Now < deadline)
 			{
 				Application.DoEvents();
 				Thread.Sleep(10);
 			}
-			Assert.Contains(line, this.Log());
 		}
 
 		/// <summary>
