@@ -1,7 +1,8 @@
 /*
  * Stand-in for the native GrFinger library (GrFinger.dll) and the fingerprint reader behind it,
- * neither of which can be had here. Built into libGrFinger.so by 003_part's build; Mono finds it
- * for "GrFinger.dll", and the program's App.config maps "user32.dll" (GetDC, ReleaseDC) to it.
+ * neither of which can be had here. Built into libGrFinger.so by GrFingerSampleCPPdotNET's build;
+ * Mono finds it for "GrFinger.dll", and the program's App.config maps "user32.dll" (GetDC,
+ * ReleaseDC) to it.
  * Images are decoded, made and saved with libgdiplus, Mono's GDI+; under Mono an HBITMAP is a
  * GDI+ bitmap, so the bitmaps made here are what Image.FromHbitmap reads.
  *

@@ -1,6 +1,7 @@
 // Stand-in for the fingerprint ActiveX control's interop assembly, which can't be had here. It
-// holds only the interfaces that the two wrappers (001, 002) use, each with the members that they
-// call, their signatures taken from those calls. The control itself is never created off Windows.
+// holds only the interfaces that the two wrappers (AxGrFingerXLib, AxInterop.GrFingerXLib) use,
+// each with the members that they call, their signatures taken from those calls. The control
+// itself is never created off Windows.
 namespace GrFingerXLib
 {
 	/// <summary>
