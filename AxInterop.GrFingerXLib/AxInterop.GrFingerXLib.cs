@@ -7,7 +7,7 @@ namespace AxInterop.GrFingerXLib
 	/// Receives the hosted control's events and forwards each one, wrapped in an event object, to
 	/// the parent wrapper's Raise methods.
 	/// </summary>
-	public class AxGrFingerXCtrlEventMulticaster : Interop.GrFingerXLib._IGrFingerXCtrlEvents
+	public class AxGrFingerXCtrlEventMulticaster : global::GrFingerXLib._IGrFingerXCtrlEvents
 	{
 		private AxGrFingerXCtrl parent;
 

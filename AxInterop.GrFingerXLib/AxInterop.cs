@@ -22,7 +22,7 @@ namespace AxInterop.GrFingerXLib
 		/// checks it first and throws InvalidActiveXStateException rather than calling through a
 		/// null reference.
 		/// </summary>
-		private Interop.GrFingerXLib.IGrFingerXCtrl  ocx ;
+		private global::GrFingerXLib.IGrFingerXCtrl  ocx ;
 		private AxGrFingerXCtrlEventMulticaster  eventMulticaster = null ;
 		private ConnectionPointCookie cookie ;
 
@@ -379,7 +379,7 @@ namespace AxInterop.GrFingerXLib
 				// Create an instance of the event multicaster.
 				eventMulticaster = new  AxGrFingerXCtrlEventMulticaster(this) ;
 				// Create a connection point between the object and sink for the events.
-				cookie = new ConnectionPointCookie(this.ocx, eventMulticaster, typeof(Interop.GrFingerXLib._IGrFingerXCtrlEvents)); ;
+				cookie = new ConnectionPointCookie(this.ocx, eventMulticaster, typeof(global::GrFingerXLib._IGrFingerXCtrlEvents));
 
 			}
 			catch (System.Exception) 
@@ -409,7 +409,7 @@ namespace AxInterop.GrFingerXLib
 			{
 				// A failed cast or a failed GetOcx leaves ocx null. From then on, every wrapper
 				// method throws InvalidActiveXStateException.
-				this.ocx = (Interop.GrFingerXLib.IGrFingerXCtrl)this.GetOcx() ;
+				this.ocx = (global::GrFingerXLib.IGrFingerXCtrl)this.GetOcx() ;
 			}
 			catch (System.Exception) 
 			{

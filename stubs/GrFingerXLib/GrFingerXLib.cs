@@ -45,20 +45,3 @@ namespace GrFingerXLib
 		void ImageAcquired(string idSensor, int width, int height, ref object rawImage, int res);
 	}
 }
-
-namespace Interop.GrFingerXLib
-{
-	/// <summary>
-	/// The same interface under the name that 002_AxInteropGrFingerXLib uses.
-	/// </summary>
-	public interface IGrFingerXCtrl : global::GrFingerXLib.IGrFingerXCtrl
-	{
-	}
-
-	/// <summary>
-	/// The same events interface under the name that 002_AxInteropGrFingerXLib uses.
-	/// </summary>
-	public interface _IGrFingerXCtrlEvents : global::GrFingerXLib._IGrFingerXCtrlEvents
-	{
-	}
-}
