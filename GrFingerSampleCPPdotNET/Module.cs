@@ -6,55 +6,52 @@ using System.Security;
 [SuppressUnmanagedCodeSecurity]
 unsafe class Module
 {
-	#region private STATIC METHODS
+	#region Template memory
 
 	/// <summary>
 	/// applies the allocation and initialization of the memory for the TTemplate structure
 	/// </summary>
-	/// <param name="T">pointer to the TTemplate structure to initialize</param>
+	/// <param name="template">pointer to the TTemplate structure to initialize</param>
 	/// <returns>TTemplate pointer</returns>
-	[SpecialName()]
-	public static TTemplate* dg(TTemplate* T)
+	public static TTemplate* InitializeTemplate(TTemplate* template)
 	{
-		// The buffer pointer is stored in the first field of the structure and the size right
-		// after it, as TTemplate declares them.
-		void* b = @new(10000);
-		*((void**)T) = b;  
-		*((int*)(((byte*)T)+sizeof(void*)/sizeof(byte))) = 0;  
-		return (TTemplate*)(T);
+		// The buffer starts empty.
+		template->tpt = (sbyte*)@new(10000);
+		template->size = 0;
+		return template;
 	}
 
 	/// <summary>
 	/// applies the release of the buffer held by the TTemplate structure
 	/// </summary>
-	/// <param name="T">pointer to the TTemplate structure</param>
-	public static void dh(TTemplate* T)
+	/// <param name="template">pointer to the TTemplate structure</param>
+	public static void ReleaseTemplateBuffer(TTemplate* template)
 	{
-		// Reads the buffer pointer back from offset 0 where dg stored it, so it must only run on a
-		// structure set up by dg, and at most once per such setup.
-		delete(*((void**)T)); 
+		// Releases the buffer that InitializeTemplate made, so it must only run on a structure
+		// set up by InitializeTemplate, and at most once per such setup.
+		delete(template->tpt);
 	}
 
 	/// <summary>
 	/// 	applies the release of the memory for the TTemplate structure
 	/// </summary>
-	/// <param name="T">pointer to the TTemplate structure</param>
+	/// <param name="template">pointer to the TTemplate structure</param>
 	/// <param name="flags">when bit 0 is set, the structure itself is released too</param>
-	public static void* di(TTemplate* T, uint flags)
+	public static void* ReleaseTemplate(TTemplate* template, uint flags)
 	{
 		// The owned buffer is released before the structure, because once the structure is deleted
 		// its first field can no longer be read.
-		dh(T);
+		ReleaseTemplateBuffer(template);
 		// With bit 0 clear only the buffer is released, which suits a structure whose own memory
 		// is not owned here; the returned pointer is then still usable but its buffer field is
 		// stale.
 		if ((flags & 1) != 0)
 		{
-			delete((void*)T); 
+			delete(template); 
 		}
 		// The same pointer is returned whether or not it was deleted, so a caller that passed bit
 		// 0 must not use the result.
-		return (void*)T;
+		return template;
 	}
 
 	[DllImport("msvcrt.dll")]
@@ -70,7 +67,7 @@ unsafe class Module
 	public static extern void delete(void* pointer);
 
 	#endregion
-	#region private STATIC DATURES
+	#region C++ runtime and initialization
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern void __CxxUnregisterExceptionObject(void* exceptionObject, int state);
@@ -100,7 +97,7 @@ unsafe class Module
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	public static extern int GrInitialize();
 	#endregion
-	#region private STATIC EXTERNEL
+	#region Finalization
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -115,9 +112,9 @@ unsafe class Module
 
 	#endregion
 
-	#region METHODS
+	#region GrFinger and user32
 
-	#region GrFingerSampleCPPdotNET public STATIC EXTERNEL
+	#region Device context
 
 	/// <summary>
 	/// Release device context
@@ -136,7 +133,7 @@ unsafe class Module
 	public static extern HDC__* GetDC(HWND__* hWnd);
 
 	#endregion
-	#region GrFingerSampleCPPdotNET public METHODS
+	#region Images, extraction and identification
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -144,43 +141,43 @@ unsafe class Module
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrBiometricDisplay(sbyte* filename, byte* biometricImage, int width, int height, int xFactor, HDC__* hDC, HBITMAP__** hBmp, int colors);
+	public static extern int GrBiometricDisplay(sbyte* tptQuery, byte* rawImage, int width, int height, int res, HDC__* hDC, HBITMAP__** hBmp, int matchContext);
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrExtract(byte* imageBuffer, int imageWidth, int imageHeight, int vCenter, sbyte* fingerData, int* fingerDataLen, int colors);
+	public static extern int GrExtract(byte* rawImage, int width, int height, int res, sbyte* tpt, int* tptSize, int context);
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrIdentify(sbyte* fingerData,int* fingerID,int SecurityLevel);
+	public static extern int GrIdentify(sbyte* templateReference,int* identifyScore,int context);
 	#endregion
-	#region public GrFingerSampleCPPdotNET METHODS
+	#region Matching, version and capture
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrIdentifyPrepare(sbyte* fingerData, int fingers);
+	public static extern int GrIdentifyPrepare(sbyte* templateQuery, int context);
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrVerify(sbyte* storedFinger, sbyte* candidateFinger, int* result, int securityLevel);
+	public static extern int GrVerify(sbyte* queryTemplate, sbyte* referenceTemplate, int* verifyScore, int context);
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrGetGrFingerVersion(byte* version, byte* SDKversion);
+	public static extern int GrGetGrFingerVersion(byte* majorRelease, byte* minorRelease);
 
 	/// <summary>
 	/// Stop fingerprint capturing  
 	/// </summary>
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrCapStopCapture(sbyte* message);
+	public static extern int GrCapStopCapture(sbyte* idSensor);
 
 	/// <summary>
 	/// Start fingerprint capturing  
 	/// </summary>
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrCapStartCapture(sbyte* message, FingerCallBack fingerCallBack, ImageCallBack imageCallBack);
+	public static extern int GrCapStartCapture(sbyte* idSensor, FingerCallBack fingerCallBack, ImageCallBack imageCallBack);
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -188,29 +185,29 @@ unsafe class Module
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrCapLoadImageFromFile(sbyte* fileName, int xFactor);
+	public static extern int GrCapLoadImageFromFile(sbyte* fileName, int res);
 	#endregion
-	#region GrFingerSampleCPPdotNET public METHODS
+	#region Settings
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrSetBiometricDisplayColors(int color0, int color1, int color2, int color3, int color4, int color5);
+	public static extern int GrSetBiometricDisplayColors(int minutiaeColor, int minutiaeMatchedColor, int segmentColor, int segmentMatchedColor, int inclinationColor, int inclinationMatchedColor);
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrSetVerifyParameters(int parameter1, int parameter2, int parameter3);
+	public static extern int GrSetVerifyParameters(int verifyThreshold, int verifyRotationTolerance, int context);
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrSetIdentifyParameters(int parameter1, int parameter2, int parameter3);
+	public static extern int GrSetIdentifyParameters(int identifyThreshold, int identifyRotationTolerance, int context);
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrGetVerifyParameters(int* parameter1, int* parameter2, int parameter3);
+	public static extern int GrGetVerifyParameters(int* verifyThreshold, int* verifyRotationTolerance, int context);
 
 	[DllImport("GrFinger.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-	public static extern int GrGetIdentifyParameters(int* parameter1, int* parameter2, int parameter3);
+	public static extern int GrGetIdentifyParameters(int* identifyThreshold, int* identifyRotationTolerance, int context);
 
 	#endregion
 
@@ -241,10 +238,9 @@ unsafe class Module
 	{
 		// Blocks until the main form closes; all capture and matching work happens inside this
 		// message loop.
-		global::System.Windows.Forms.Application.Run(new GrFingerSampleCPPdotNET.formMain());
+		Application.Run(new GrFingerSampleCPPdotNET.formMain());
 		// The exit code is always 0, whatever the form did.
-		int retVal = 0;
-		return retVal;
+		return 0;
 	}
 	#endregion
 }

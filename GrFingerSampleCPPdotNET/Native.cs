@@ -1,7 +1,8 @@
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// A fingerprint template as the program holds it: a buffer made by Module.dg and its size.
+/// A fingerprint template as the program holds it: a buffer made by Module.InitializeTemplate and
+/// its size.
 /// </summary>
 [StructLayout(LayoutKind.Sequential)]
 unsafe struct TTemplate

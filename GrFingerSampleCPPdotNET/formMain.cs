@@ -61,7 +61,7 @@ namespace GrFingerSampleCPPdotNET
 		private int imageRes;
 
 		/// <summary>
-		/// The template of the current image, made by Module.dg and freed at close.
+		/// The template of the current image, made by Module.InitializeTemplate and freed at close.
 		/// </summary>
 		private TTemplate* template;
 
@@ -86,7 +86,7 @@ namespace GrFingerSampleCPPdotNET
 			this.statusCallBack = new StatusCallBack(this.OnStatus);
 			this.fingerCallBack = new FingerCallBack(this.OnFinger);
 			this.imageCallBack = new ImageCallBack(this.OnImage);
-			this.template = Module.dg((TTemplate*)Module.@new((uint)sizeof(TTemplate)));
+			this.template = Module.InitializeTemplate((TTemplate*)Module.@new((uint)sizeof(TTemplate)));
 		}
 
 		private void InitializeComponent()
@@ -165,10 +165,10 @@ namespace GrFingerSampleCPPdotNET
 			}
 			Module.GrCapFinalize();
 			Module.GrFinalize();
-			Module.di(this.template, 1);
+			Module.ReleaseTemplate(this.template, 1);
 			foreach (IntPtr enrolledTemplate in this.enrolled)
 			{
-				Module.di((TTemplate*)enrolledTemplate, 1);
+				Module.ReleaseTemplate((TTemplate*)enrolledTemplate, 1);
 			}
 			this.enrolled.Clear();
 		}
@@ -313,7 +313,7 @@ namespace GrFingerSampleCPPdotNET
 			{
 				return;
 			}
-			TTemplate* copy = Module.dg((TTemplate*)Module.@new((uint)sizeof(TTemplate)));
+			TTemplate* copy = Module.InitializeTemplate((TTemplate*)Module.@new((uint)sizeof(TTemplate)));
 			Module.memcpy(copy->tpt, this.template->tpt, (uint)this.template->size);
 			copy->size = this.template->size;
 			this.enrolled.Add((IntPtr)copy);
