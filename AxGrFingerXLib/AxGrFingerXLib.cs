@@ -127,8 +127,7 @@ namespace AxGrFingerXLib
             }
             // The int return is the control's own status code, passed on unchanged. This wrapper
             // never turns it into an exception, so callers must check it.
-            int retVal = this.ocx.Initialize();
-            return retVal;
+            return this.ocx.Initialize();
         }
         
         /// <summary>
@@ -141,8 +140,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Finalize", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.Finalize();
-            return retVal;
+            return this.ocx.Finalize();
         }
         
         /// <summary>
@@ -155,8 +153,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CreateContext", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateContext(ref contextId);
-            return retVal;
+            return this.ocx.CreateContext(ref contextId);
         }
         
         public virtual int DestroyContext(int contextId)
@@ -165,8 +162,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DestroyContext", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.DestroyContext(contextId);
-            return retVal;
+            return this.ocx.DestroyContext(contextId);
         }
         
         /// <summary>
@@ -179,8 +175,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Verify", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.Verify(ref queryTemplate, ref referenceTemplate, ref verifyScore, context);
-            return retVal;
+            return this.ocx.Verify(ref queryTemplate, ref referenceTemplate, ref verifyScore, context);
         }
         
         /// <summary>
@@ -193,8 +188,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("IdentifyPrepare", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.IdentifyPrepare(ref templateQuery, context);
-            return retVal;
+            return this.ocx.IdentifyPrepare(ref templateQuery, context);
         }
         
         /// <summary>
@@ -207,8 +201,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Identify", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.Identify(ref templateReference, ref identifyScore, context);
-            return retVal;
+            return this.ocx.Identify(ref templateReference, ref identifyScore, context);
         }
         
         public virtual int SetIdentifyParameters(int identifyThreshold, int identifyRotationTolerance, int context)
@@ -217,8 +210,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetIdentifyParameters", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.SetIdentifyParameters(identifyThreshold, identifyRotationTolerance, context);
-            return retVal;
+            return this.ocx.SetIdentifyParameters(identifyThreshold, identifyRotationTolerance, context);
         }
         
         public virtual int SetVerifyParameters(int verifyThreshold, int verifyRotationTolerance, int context)
@@ -227,8 +219,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetVerifyParameters", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.SetVerifyParameters(verifyThreshold, verifyRotationTolerance, context);
-            return retVal;
+            return this.ocx.SetVerifyParameters(verifyThreshold, verifyRotationTolerance, context);
         }
         
         public virtual int GetIdentifyParameters(ref int identifyThreshold, ref int identifyRotationTolerance, int context)
@@ -237,8 +228,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetIdentifyParameters", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.GetIdentifyParameters(ref identifyThreshold, ref identifyRotationTolerance, context);
-            return retVal;
+            return this.ocx.GetIdentifyParameters(ref identifyThreshold, ref identifyRotationTolerance, context);
         }
         
         public virtual int GetVerifyParameters(ref int verifyThreshold, ref int verifyRotationTolerance, int context)
@@ -247,8 +237,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetVerifyParameters", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.GetVerifyParameters(ref verifyThreshold, ref verifyRotationTolerance, context);
-            return retVal;
+            return this.ocx.GetVerifyParameters(ref verifyThreshold, ref verifyRotationTolerance, context);
         }
         
         public virtual int CapInitialize()
@@ -257,8 +246,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CapInitialize", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CapInitialize();
-            return retVal;
+            return this.ocx.CapInitialize();
         }
         
         public virtual int CapFinalize()
@@ -267,8 +255,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CapFinalize", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CapFinalize();
-            return retVal;
+            return this.ocx.CapFinalize();
         }
         
         public virtual int CapStartCapture(string idSensor)
@@ -277,8 +264,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CapStartCapture", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CapStartCapture(idSensor);
-            return retVal;
+            return this.ocx.CapStartCapture(idSensor);
         }
         
         public virtual int CapStopCapture(string idSensor)
@@ -287,8 +273,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CapStopCapture", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CapStopCapture(idSensor);
-            return retVal;
+            return this.ocx.CapStopCapture(idSensor);
         }
         
         /// <summary>
@@ -301,8 +286,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CapSaveRawImageToFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CapSaveRawImageToFile(ref rawImage, width, height, fileName, imageFormat);
-            return retVal;
+            return this.ocx.CapSaveRawImageToFile(ref rawImage, width, height, fileName, imageFormat);
         }
         
         public virtual int CapLoadImageFromFile(string fileName, int res)
@@ -311,8 +295,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CapLoadImageFromFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CapLoadImageFromFile(fileName, res);
-            return retVal;
+            return this.ocx.CapLoadImageFromFile(fileName, res);
         }
         
         public virtual int CapRawImageToHandle(ref object rawImage, int width, int height, int hdc, ref System.Drawing.Image handler)
@@ -328,7 +311,7 @@ namespace AxGrFingerXLib
             int retVal = this.ocx.CapRawImageToHandle(ref rawImage, width, height, hdc, ref handlerIPictureDisp);
             // The control may return a different picture through the ref parameter. The caller's
             // Image is replaced by a new managed image wrapping the returned picture.
-            handler = ((System.Drawing.Image)(System.Windows.Forms.AxHost.GetPictureFromIPicture(handlerIPictureDisp)));
+            handler = System.Windows.Forms.AxHost.GetPictureFromIPicture(handlerIPictureDisp);
             return retVal;
         }
         
@@ -342,8 +325,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Extract", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.Extract(ref rawImage, width, height, res, ref tpt, ref tptSize, context);
-            return retVal;
+            return this.ocx.Extract(ref rawImage, width, height, res, ref tpt, ref tptSize, context);
         }
         
         /// <summary>
@@ -360,7 +342,7 @@ namespace AxGrFingerXLib
             // handler reference is overwritten with the picture the control hands back.
             stdole.IPictureDisp handlerIPictureDisp = ((stdole.IPictureDisp)(System.Windows.Forms.AxHost.GetIPictureFromPicture(handler)));
             int retVal = this.ocx.BiometricDisplay(ref tptQuery, ref rawImage, width, height, res, hdc, ref handlerIPictureDisp, matchContext);
-            handler = ((System.Drawing.Image)(System.Windows.Forms.AxHost.GetPictureFromIPicture(handlerIPictureDisp)));
+            handler = System.Windows.Forms.AxHost.GetPictureFromIPicture(handlerIPictureDisp);
             return retVal;
         }
         
@@ -370,8 +352,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetBiometricDisplayColors", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.SetBiometricDisplayColors(minutiaeColor, minutiaeMatchedColor, segmentColor, segmentMatchedColor, inclinationColor, inclinationMatchedColor);
-            return retVal;
+            return this.ocx.SetBiometricDisplayColors(minutiaeColor, minutiaeMatchedColor, segmentColor, segmentMatchedColor, inclinationColor, inclinationMatchedColor);
         }
         
         /// <summary>
@@ -384,8 +365,7 @@ namespace AxGrFingerXLib
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetGrFingerVersion", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.GetGrFingerVersion(ref majorRelease, ref minorRelease);
-            return retVal;
+            return this.ocx.GetGrFingerVersion(ref majorRelease, ref minorRelease);
         }
         
         ///<summary>
