@@ -20,17 +20,7 @@ namespace Security.Tests
 			control.FingerDown += (s, e) => seen.Add("down " + e.idSensor);
 			control.FingerUp += (s, e) => seen.Add("up " + e.idSensor);
 			control.ImageAcquired += (s, e) => { seen.Add("image " + e.idSensor + " " + e.width + "x" + e.height + " " + e.res + " " + e.rawImage); e.rawImage = "replaced"; };
-			AxGrFingerXLib.AxGrFingerXCtrlEventMulticaster multicaster = new AxGrFingerXLib.AxGrFingerXCtrlEventMulticaster(control);
-			object rawImage = "raw";
-
-			multicaster.SensorPlug("s1");
-			multicaster.FingerDown("s1");
-			multicaster.ImageAcquired("s1", 3, 2, ref rawImage, 500);
-			multicaster.FingerUp("s1");
-			multicaster.SensorUnplug("s1");
-
-			Assert.Equal(new[] { "plug s1", "down s1", "image s1 3x2 500 raw", "up s1", "unplug s1" }, seen);
-			Assert.Equal("replaced", rawImage);
+			SendEvents(new AxGrFingerXLib.AxGrFingerXCtrlEventMulticaster(control), seen);
 		}
 
 		[Fact]
@@ -43,7 +33,23 @@ namespace Security.Tests
 			control.FingerDown += (s, e) => seen.Add("down " + e.idSensor);
 			control.FingerUp += (s, e) => seen.Add("up " + e.idSensor);
 			control.ImageAcquired += (s, e) => { seen.Add("image " + e.idSensor + " " + e.width + "x" + e.height + " " + e.res + " " + e.rawImage); e.rawImage = "replaced"; };
-			AxInterop.GrFingerXLib.AxGrFingerXCtrlEventMulticaster multicaster = new AxInterop.GrFingerXLib.AxGrFingerXCtrlEventMulticaster(control);
+			SendEvents(new AxInterop.GrFingerXLib.AxGrFingerXCtrlEventMulticaster(control), seen);
+		}
+
+		[Fact]
+		public void CallsWithoutControlThrow()
+		{
+			byte major = 0, minor = 0;
+			Assert.Throws<AxHost.InvalidActiveXStateException>(() => new AxGrFingerXLib.AxGrFingerXCtrl().CapInitialize());
+			Assert.Throws<AxHost.InvalidActiveXStateException>(() => new AxInterop.GrFingerXLib.AxGrFingerXCtrl().GetGrFingerVersion(ref major, ref minor));
+		}
+
+		/// <summary>
+		/// Sends the five events into a wrapper's multicaster the way the control does, through its
+		/// events interface, and checks that the handlers saw each one and replaced the image.
+		/// </summary>
+		private static void SendEvents(GrFingerXLib._IGrFingerXCtrlEvents multicaster, List<string> seen)
+		{
 			object rawImage = "raw";
 
 			multicaster.SensorPlug("s1");
@@ -54,14 +60,6 @@ namespace Security.Tests
 
 			Assert.Equal(new[] { "plug s1", "down s1", "image s1 3x2 500 raw", "up s1", "unplug s1" }, seen);
 			Assert.Equal("replaced", rawImage);
-		}
-
-		[Fact]
-		public void CallsWithoutControlThrow()
-		{
-			byte major = 0, minor = 0;
-			Assert.Throws<AxHost.InvalidActiveXStateException>(() => new AxGrFingerXLib.AxGrFingerXCtrl().CapInitialize());
-			Assert.Throws<AxHost.InvalidActiveXStateException>(() => new AxInterop.GrFingerXLib.AxGrFingerXCtrl().GetGrFingerVersion(ref major, ref minor));
 		}
 	}
 }
